@@ -31,6 +31,16 @@ public unsafe class JoinParams : IDisposable
     long totalDuration_;
 
     /// <summary>
+    /// Starts with the console writers as the three callbacks.
+    /// </summary>
+    public JoinParams()
+    {
+        this.progressDel_ = new ProgressDelegate(this.progressEmpty);
+        this.messageDel_ = new MessageDelegate(this.messageEmpty);
+        this.eventDel_ = new EventDelegate(this.eventEmpty);
+    }
+
+    /// <summary>
     /// Copies the record field by field into the outputFormat buffer that is already set. Three
     /// strings go through strcpy_s at offsets 0 (260 bytes), 260 (32) and 292 (32), followed by ten
     /// ints at offsets 324 to 360. The last int fills bytes 360 to 363, so both records must span

@@ -1,7 +1,6 @@
 /*
  * Thread entry point whose body only calls JoinerTranscoder.doJoin.
  */
-using VBFileIO;
 using System.Windows.Forms;
 using Microsoft.VisualC;
 

@@ -32,7 +32,7 @@ namespace Aldato
 				m_productName = productName;
 				Icon = icon;
 
-				string regPath = "HKEY_CURRENT_USER\\SOFTWARE\\PrivaRen\\" + m_productName;
+				regPath = "HKEY_CURRENT_USER\\SOFTWARE\\PrivaRen\\" + m_productName;
 				string code = (string) Microsoft.Win32.Registry.GetValue(regPath, "code", "");
 				string email = (string) Microsoft.Win32.Registry.GetValue(regPath, "email", "");
 				if ((code != null) && (email != null) && (code.Length == 64) && email.Length > 3) {
@@ -223,6 +223,18 @@ namespace Aldato
 		private void regPageBtn_Click(object sender, System.EventArgs e)
 		{
 			Process.Start(m_registerUrl);
+		}
+		private void registerBtn_Click(object sender, System.EventArgs e)
+		{
+			string code = (string) Microsoft.Win32.Registry.GetValue(regPath, "code", "");
+			if ((code != null) && (code.Length == 64) && email.Text.Length > 3 &&
+				String.Compare(getRK(code.Substring(32, 32), email.Text), code.Substring(0, 32)) == 0) {
+				Microsoft.Win32.Registry.SetValue(regPath, "email", email.Text);
+				m_RegResult = 1;
+				Close();
+			}
+			else
+				MessageBox.Show("The registration data is wrong.", "Registration", MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 		private void tryBtn_Click(object sender, System.EventArgs e)
 		{

@@ -146,6 +146,16 @@ namespace JoinerConverterWF
             this.Close();
         }
 
+        private void label2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            System.Diagnostics.Process.Start("http://www.video-tools.example/");
+        }
+
+        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            System.Diagnostics.Process.Start("mailto:soft@privaren.com");
+        }
+
         /// <summary>
         /// When disposing, the component container is released first, and the base Dispose still
         /// runs in the finally block even if that release throws.
