@@ -71,13 +71,13 @@ public unsafe class JoinParams : IDisposable
     {
 
         for (int i = 0; i < 505; i++)
-            if (this.inputFiles[i] != null) Module1.free(this.inputFiles[i]);
+            if (this.inputFiles != null && this.inputFiles[i] != null) Module1.free(this.inputFiles[i]);
 
         if (this.inputFiles!=null) Module1.free(this.inputFiles);
         if (this.outputFormat != null) Module1.free(this.outputFormat);
 
         for (int i = 0; i < 505; i++)
-            if (this.audioResample[i] != null) Module1.free(this.audioResample[i]);
+            if (this.audioResample != null && this.audioResample[i] != null) Module1.free(this.audioResample[i]);
 
         if (this.audioResample!=null) Module1.free(this.audioResample);
 

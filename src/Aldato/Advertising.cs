@@ -178,6 +178,8 @@ namespace Aldato
 					}					
 				}catch (WebException ) {
 					m_bHttpError = true;
+				}catch (IOException ) {
+					m_bHttpError = true;
 				}finally {
 					if (stream != null) {
 						stream.Close();

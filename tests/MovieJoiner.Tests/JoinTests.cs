@@ -106,5 +106,11 @@ namespace MovieJoiner.Tests
                 Assert.Equal(new object[] { "a.mkv", "b.mkv", "c.mkv" }, System.Linq.Enumerable.Cast<object>(TestEnv.Find<ListBox>(form, "fileList").Items));
             }
         }
+
+        [Fact]
+        public void ParamsWithoutBuffersAreDisposed()
+        {
+            new JoinParams().Dispose();
+        }
     }
 }
