@@ -61,7 +61,7 @@ namespace JoinerConverterWF
             base.SuspendLayout();
 
 
-            this.okBtn.Location = new Point(0xfd, 110);
+            this.okBtn.Location = new Point(253, 110);
             this.okBtn.Name = "okBtn";
             this.okBtn.Size = new Size(70, 20);
             this.okBtn.TabIndex = 0;
@@ -69,25 +69,25 @@ namespace JoinerConverterWF
             this.okBtn.UseVisualStyleBackColor = true;
             this.okBtn.Click += new EventHandler(this.okBtn_Click);
 
-            this.pictureBox1.Image = (Image)resources.GetObject("pictureBox1.Image"); ;
-            this.pictureBox1.Location = new Point(6, 0x13);
+            this.pictureBox1.Image = (Image)resources.GetObject("pictureBox1.Image");
+            this.pictureBox1.Location = new Point(6, 19);
             this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new Size(0x1a, 0x1a);
+            this.pictureBox1.Size = new Size(26, 26);
             this.pictureBox1.TabIndex = 1;
             this.pictureBox1.TabStop = false;
 
             this.label1.AutoSize = true;
-            this.label1.Location = new Point(0x3a, 0x20);
+            this.label1.Location = new Point(58, 32);
             this.label1.Name = "label1";
-            this.label1.Size = new Size(0x43, 13);
+            this.label1.Size = new Size(67, 13);
             this.label1.TabIndex = 2;
             this.label1.Text = "Movie Joiner";
 
             this.label2.AutoSize = true;
             this.label2.LinkArea = new LinkArea(4, 12);
-            this.label2.Location = new Point(6, 0x3d);
+            this.label2.Location = new Point(6, 61);
             this.label2.Name = "label2";
-            this.label2.Size = new Size(0x7a, 0x11);
+            this.label2.Size = new Size(122, 17);
             this.label2.TabIndex = 3;
             this.label2.TabStop = true;
             this.label2.Tag = "";
@@ -102,29 +102,29 @@ namespace JoinerConverterWF
             this.groupBox1.Controls.Add(this.label1);
             this.groupBox1.Location = new Point(12, 12);
             this.groupBox1.Name = "groupBox1";
-            this.groupBox1.Size = new Size(0x137, 0x5c);
+            this.groupBox1.Size = new Size(311, 92);
             this.groupBox1.TabIndex = 4;
             this.groupBox1.TabStop = false;
             this.groupBox1.Text = "Development";
             this.linkLabel1.AutoSize = true;
-            this.linkLabel1.LinkArea = new LinkArea(8, 0x15);
-            this.linkLabel1.Location = new Point(0x8f, 0x3d);
+            this.linkLabel1.LinkArea = new LinkArea(8, 21);
+            this.linkLabel1.Location = new Point(143, 61);
             this.linkLabel1.Name = "linkLabel1";
-            this.linkLabel1.Size = new Size(0xa2, 0x11);
+            this.linkLabel1.Size = new Size(162, 17);
             this.linkLabel1.TabIndex = 6;
             this.linkLabel1.TabStop = true;
             this.linkLabel1.Text = "e-mail: soft@privaren.com";
             this.linkLabel1.UseCompatibleTextRendering = true;
             this.linkLabel1.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
             this.label3.AutoSize = true;
-            this.label3.Location = new Point(140, 0x20);
+            this.label3.Location = new Point(140, 32);
             this.label3.Name = "label3";
-            this.label3.Size = new Size(0x42, 13);
+            this.label3.Size = new Size(66, 13);
             this.label3.TabIndex = 4;
             this.label3.Text = "Version 4.01";
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x14e, 0x8a);
+            base.ClientSize = new Size(334, 138);
             base.Controls.Add(this.okBtn);
             base.Controls.Add(this.groupBox1);
             base.FormBorderStyle = FormBorderStyle.FixedDialog;
