@@ -36,7 +36,7 @@ namespace JoinerConverterWF
             }
         }
 
-        private void Dispose()
+        private void disposeComponents()
         {
             if (this.components != null)
             {
@@ -166,7 +166,7 @@ namespace JoinerConverterWF
             {
                 try
                 {
-                    this.Dispose();
+                    this.disposeComponents();
                 }
                 finally
                 {
