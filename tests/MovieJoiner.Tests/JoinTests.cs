@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MovieJoiner.Tests
 {
-    // The join job through the main window as Program.Main creates it.
+    // The join through the main window as Program.Main creates it.
     public unsafe class JoinTests
     {
         MainForm form;
